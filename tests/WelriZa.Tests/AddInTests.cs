@@ -134,23 +134,23 @@ namespace WelriZa.Tests
             Assert.Same(WelriZa.Properties.Resources.PTZ_d, button.Icon);
         }
 
-        [Fact]
-        public void OptionsSavedOnThePageComeBackAfterAReload()
+        [Theory]
+        [InlineData(false, true, true, false)]
+        [InlineData(true, false, true, false)]
+        public void OptionsSavedOnThePageComeBackAfterAReload(bool useGPU, bool usePNG, bool disableWarnings, bool useYUV)
         {
             BDewarping_OptionsDialogPlugin options = LoadOptions();
             BDewarping_OptionsUserControl page = (BDewarping_OptionsUserControl)options.GenerateUserControl();
             page.SnapshotPath = "/snapshots";
-            page.UseGPU = false;
-            page.UsePNG = false;
-            page.DisableWarnings = true;
-            page.UseYUV = false;
+            page.UseGPU = useGPU;
+            page.UsePNG = usePNG;
+            page.DisableWarnings = disableWarnings;
+            page.UseYUV = useYUV;
             options.SaveChanges();
             options.Close();
-            BDewarping_OptionsDialogPlugin.SnapshotPath = null;
-            BDewarping_OptionsDialogPlugin.DisableWarnings = false;
 
             page = (BDewarping_OptionsUserControl)LoadOptions().GenerateUserControl();
-            Assert.Equal(new object[] { "/snapshots", false, false, true, false },
+            Assert.Equal(new object[] { "/snapshots", useGPU, usePNG, disableWarnings, useYUV },
                 new object[] { page.SnapshotPath, page.UseGPU, page.UsePNG, page.DisableWarnings, page.UseYUV });
         }
 
@@ -192,6 +192,7 @@ namespace WelriZa.Tests
             BDewarping_OptionsDialogPlugin.SnapshotPath = "/exported";
             Assert.True(_definition.IncludeInExport);
             _definition.GenerateExportManager(data).StartExport();
+            Assert.True(File.Exists(Path.Combine(data, "BoschDeawarpingOptions.xml")));
             BDewarping_OptionsDialogPlugin.SnapshotPath = null;
             File.Delete(Path.Combine(_folder, "BDewarping_OptionsDialogPlugin.xml"));
 
