@@ -65,20 +65,13 @@ namespace WelriZa.Client
         private BDewarping_OptionsUserControl _userControl;
 
         /// <summary>
-        /// The finalizer saves the current options, then drops the shared SEI map and mutex, so any
-        /// later instance rebuilds them empty before reloading.
+        /// The finalizer saves the current options; the shared SEI map and mutex stay for the rest
+        /// of the client.
         /// </summary>
         ~BDewarping_OptionsDialogPlugin()
         {
             DumpProperties();
             _userControl = null;
-
-            if (null != _SeiMap)
-            {
-                _SeiMap.Clear();
-                _SeiMap = null;
-                _dictMutex = null;
-            }
         }
 
         /// <summary>
@@ -218,9 +211,8 @@ namespace WelriZa.Client
 
             System.Collections.ICollection keys = GetPropertyKeys();
 
-            // Every stored key containing propSeiString is copied into the map; Add throws on a
-            // key already present, which can happen when a second instance reloads into the shared
-            // map.
+            // Every stored key containing propSeiString is copied into the map, replacing the entry
+            // that an earlier instance already loaded into the shared map.
             if (keys != null)
                 {
                     // Load any SEI strings if they exist
@@ -230,7 +222,7 @@ namespace WelriZa.Client
                         {
                             string sei = GetProperty(s);
 
-                            _SeiMap.Add(s, sei);
+                            _SeiMap[s] = sei;
                         }
                     }
                 }

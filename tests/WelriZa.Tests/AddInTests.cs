@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
@@ -178,6 +179,12 @@ namespace WelriZa.Tests
             BDewarping_OptionsDialogPlugin.SetCameraSEI(camera, "first");
             BDewarping_OptionsDialogPlugin.SetCameraSEI(camera, "second");
             options.Close();
+
+            // A second plugin in the same process reloads into the shared map, and the first one's
+            // finalizer leaves the map to it.
+            GC.SuppressFinalize(new BDewarping_OptionsDialogPlugin());
+            typeof(BDewarping_OptionsDialogPlugin).GetMethod("Finalize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(options, null);
+            Assert.Equal("second", BDewarping_OptionsDialogPlugin.GetCameraSEI(camera));
 
             LoadOptions();
             Assert.Equal("second", BDewarping_OptionsDialogPlugin.GetCameraSEI(camera));
