@@ -283,10 +283,12 @@ namespace WelriZa.Client
 
             if (_SeiMap != null)
             {
+                _dictMutex.WaitOne();
                 foreach (KeyValuePair<string, string> pair in _SeiMap)
                 {
                     SetProperty(pair.Key, pair.Value);
                 }
+                _dictMutex.ReleaseMutex();
                 SaveProperties();
             }
         }
@@ -336,20 +338,22 @@ namespace WelriZa.Client
         }
 
         /// <summary>
-        /// Returns null when no SEI string is stored for the camera. Reads do not take the mutex.
+        /// Returns null when no SEI string is stored for the camera. Reads take the mutex as writers do.
         /// </summary>
         internal static string GetCameraSEI(Guid CamId)
         {
             string value = null;
 
+            _dictMutex.WaitOne();
             _SeiMap.TryGetValue(propSeiString + CamId.ToString(), out value);
+            _dictMutex.ReleaseMutex();
 
             return value;
         }
 
         /// <summary>
         /// Remove then Add replaces any existing entry, and the mutex keeps the two steps together
-        /// for other writers.
+        /// for readers and other writers.
         /// </summary>
         internal static void SetCameraSEI(Guid CamId, string value)
         {
