@@ -14,7 +14,7 @@ namespace WelriZa.Client
         private Item _viewItemInstance = null;
         private Item _window = null;
 
-        private object _objRef1 = null;
+        private object _themeChangedReceiver = null;
 
         private object _ResponseMessageParser;
 
@@ -39,7 +39,7 @@ namespace WelriZa.Client
             }
             // The handle is kept so Close can unregister the receiver, which would otherwise keep
             // running after the button is gone.
-            _objRef1 = EnvironmentManager.Instance.RegisterReceiver(ThemeChangedIndicationHandler,
+            _themeChangedReceiver = EnvironmentManager.Instance.RegisterReceiver(ThemeChangedIndicationHandler,
     new MessageIdFilter(MessageId.SmartClient.ThemeChangedIndication));
         }
 
@@ -57,8 +57,8 @@ namespace WelriZa.Client
 
         public override void Close()
         {
-            EnvironmentManager.Instance.UnRegisterReceiver(_objRef1);
-            _objRef1 = null;
+            EnvironmentManager.Instance.UnRegisterReceiver(_themeChangedReceiver);
+            _themeChangedReceiver = null;
         }
 
         private object ThemeChangedIndicationHandler(Message message, FQID destination, FQID source)

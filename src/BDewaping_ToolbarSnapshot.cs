@@ -14,7 +14,7 @@ namespace WelriZa.Client
         private Item _viewItemInstance = null;
         private Item _window = null;
 
-        private object _objRef1 = null;
+        private object _themeChangedReceiver = null;
 
         public override void Init(Item viewItemInstance, Item window)
         {
@@ -34,7 +34,7 @@ namespace WelriZa.Client
                 Icon = WelriZa.Properties.Resources.Snapshot_d;
             }
             // The returned handle is required in Close to unregister the receiver.
-            _objRef1 = EnvironmentManager.Instance.RegisterReceiver(ThemeChangedIndicationHandler,
+            _themeChangedReceiver = EnvironmentManager.Instance.RegisterReceiver(ThemeChangedIndicationHandler,
     new MessageIdFilter(MessageId.SmartClient.ThemeChangedIndication));
         }
 
@@ -53,8 +53,8 @@ namespace WelriZa.Client
 
         public override void Close()
         {
-            EnvironmentManager.Instance.UnRegisterReceiver(_objRef1);
-            _objRef1 = null;
+            EnvironmentManager.Instance.UnRegisterReceiver(_themeChangedReceiver);
+            _themeChangedReceiver = null;
         }
 
         private object ThemeChangedIndicationHandler (Message message, FQID destination, FQID source)
