@@ -46,7 +46,7 @@ namespace WelriZa.Client
             this._lblTitle.Content = caption;
             this._tbPreset.Text = presetName;
 
-            this._btnClear.Content = cancelBtn;
+            this._btnCancel.Content = cancelBtn;
             this._btnSave.Content = acceptBtn;
         }
 
