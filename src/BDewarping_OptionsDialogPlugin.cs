@@ -101,7 +101,6 @@ namespace WelriZa.Client
                     string xmlString = System.IO.File.ReadAllText(configPath);
                     System.Xml.XmlDocument xmldoc = new System.Xml.XmlDocument();
                     xmldoc.LoadXml(xmlString);
-                    System.Xml.XmlNode root = xmldoc.DocumentElement;
                     Deserialize(xmldoc.DocumentElement);
                     xmldoc = null;
                 }
